@@ -1,0 +1,49 @@
+using GalroTo.Models;
+using Newtonsoft.Json;
+
+namespace GalroTo
+{
+    public static class SettingManager
+    {
+        static string Root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        public static SettingsModel? Settings { get; private set; }
+
+
+        public static bool Load()
+        {
+            try
+            {
+                if (File.Exists(Path.Combine(Root, "config.json")) == true)
+                {
+                    Settings = JsonConvert.DeserializeObject<GalroTo.Models.SettingsModel>(File.ReadAllText(Path.Combine(Root, "config.json")));
+                }
+
+                if (Settings == null)
+                {
+                    Settings = new();
+                    Save();
+                }
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Settings = new();
+                return false;
+            }
+        }
+
+        public static bool Save()
+        {
+            try
+            {
+                File.WriteAllText(Path.Combine(Root, "config.json"), JsonConvert.SerializeObject(Settings, Newtonsoft.Json.Formatting.Indented));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                return false;
+            }
+        }
+    }
+}
