@@ -5,7 +5,7 @@ namespace GalroTo
 {
     public static class SettingManager
     {
-        static string Root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        static string Root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
         public static SettingsModel? Settings { get; private set; }
 
 

@@ -9,7 +9,7 @@ namespace GalroTo
         {
             SocketManager.Send(JsonConvert.SerializeObject(new WebMessage()
             {
-                Type = WebEvent.LoadComandasByStatus,
+                Type = POSType.GetTickets,
                 Data = status
             }));
             
@@ -20,7 +20,7 @@ namespace GalroTo
         {
             SocketManager.Send(JsonConvert.SerializeObject(new WebMessage()
             {
-                Type = WebEvent.EditComandaStatus,
+                Type = POSType.DoneTicket,
                 Data = model
             }));
         }
@@ -29,7 +29,7 @@ namespace GalroTo
         {
             SocketManager.Send(JsonConvert.SerializeObject(new WebMessage()
             {
-                Type = WebEvent.EditComandaItemStatus,
+                Type = POSType.ItemStatusTicket,
                 Data = model
             }));
         }
@@ -38,7 +38,7 @@ namespace GalroTo
         {
             SocketManager.Send(JsonConvert.SerializeObject(new WebMessage()
             {
-                Type = WebEvent.LoadComandas,
+                Type = POSType.GetComandas,
                 Data = null
             }));
             
@@ -49,7 +49,7 @@ namespace GalroTo
         {
             SocketManager.Send(JsonConvert.SerializeObject(new WebMessage()
             {
-                Type = WebEvent.SetComanda,
+                Type = POSType.SetComanda,
                 Data = SettingManager.Settings.comanda
             }));
         }
