@@ -15,7 +15,6 @@ namespace GalroTo.Services
     public class ClientSocket
     {
         private readonly ClientWebSocket ws = new();
-        private readonly SemaphoreSlim sendLock = new(1, 1);
         private readonly Uri uri;
 
         public bool IsConnected { get => ws.State == WebSocketState.Open; }
@@ -42,16 +41,7 @@ namespace GalroTo.Services
 
         public async Task SendAsync(string data)
         {
-            // ClientWebSocket takes one send at a time; callers don't await each other.
-            await sendLock.WaitAsync();
-            try
-            {
-                await ws.SendAsync(Encoding.UTF8.GetBytes(data), WebSocketMessageType.Text, true, CancellationToken.None);
-            }
-            finally
-            {
-                sendLock.Release();
-            }
+            await ws.SendAsync(Encoding.UTF8.GetBytes(data), WebSocketMessageType.Text, true, CancellationToken.None);
         }
 
         private async Task Receive()
