@@ -16,7 +16,7 @@ namespace GalroTo.Tests
         private static int[] Orders(KitchenViewModel kitchen) => kitchen.Items.Select(x => x.order).ToArray();
 
         [AvaloniaFact]
-        public void Connect_SavesTheHostOnceAndOpensTheKitchen()
+        public void Connect_SavesTheHostAndOpensTheKitchen()
         {
             using var stub = new PosStub();
             PosStub.Connect(out var window);
@@ -33,8 +33,9 @@ namespace GalroTo.Tests
             window.Show();
             var list = MainViewModel.Instance.Content;
             ((ServerViewModel)list.DataContext!).HostCommand.Execute(new HostModel { Address = "127.0.0.1" });
+            Assert.True(Controls.LoadingDialog.Instance!.IsVisible);
 
-            PosStub.WaitFor(() => Controls.LoadingDialog.Instance?.IsVisible == false);
+            PosStub.WaitFor(() => !Controls.LoadingDialog.Instance.IsVisible);
             Assert.Same(list, MainViewModel.Instance.Content);
             Assert.Empty(TestApp.ReadConfig().hosts);
             window.Close();
@@ -68,20 +69,43 @@ namespace GalroTo.Tests
         }
 
         [AvaloniaFact]
-        public void TickDish_ReachesTheServer()
+        public void TickDish_EnablesTheDoneButtonOnlyWithNoOpenDishAndReachesTheServer()
         {
             using var stub = new PosStub();
             var kitchen = PosStub.Connect(out var window);
+            var ticket = kitchen.Items[0];
+            window.UpdateLayout();
+            var buttons = window.GetVisualDescendants().OfType<Button>().Where(x => x.Name == "btnDone").ToList();
 
-            kitchen.TicketItemCommand.Execute(kitchen.Items[0].items[0]);
-            Assert.True(kitchen.Items[0].items[0].status);
+            kitchen.TicketItemCommand.Execute(ticket.items[0]);
+            Assert.True(ticket.items[0].status);
+            Assert.Equal([false, true], buttons.Select(x => x.IsEnabled));
+            kitchen.TicketItemCommand.Execute(ticket.items[1]);
+            Assert.Equal([true, true], buttons.Select(x => x.IsEnabled));
+            kitchen.TicketItemCommand.Execute(ticket.items[1]);
+            Assert.Equal([false, true], buttons.Select(x => x.IsEnabled));
 
             var before = kitchen.Items;
             kitchen.OpenCommand.Execute(null);
             PosStub.WaitFor(() => kitchen.Items != before && kitchen.Items.Count == 2);
-            Assert.True(kitchen.Items[0].items[0].status);
-            Assert.False(kitchen.Items[0].items[1].status);
+            Assert.Equal([true, false], kitchen.Items[0].items.Select(x => x.status));
             window.Close();
+        }
+
+        [Fact]
+        public void Timer_IsTheTimeSinceTheTicketAcrossMidnight()
+        {
+            SettingManager.Load();
+            var kitchen = new KitchenViewModel();
+            var ticket = new ComandaModel { date = DateTime.Today.AddSeconds(-10) };
+            kitchen.Items.Add(ticket);
+
+            var before = DateTime.Now - ticket.date;
+            kitchen.isTimer = true;
+            _ = kitchen.onTimerUpdate();
+            kitchen.isTimer = false;
+
+            Assert.InRange(ticket.timer, before, DateTime.Now - ticket.date);
         }
 
         [AvaloniaFact]

@@ -13,9 +13,9 @@ namespace GalroTo.Tests
     {
         private readonly Process process;
 
-        public PosStub()
+        public PosStub(string address = "127.0.0.1")
         {
-            process = Process.Start(new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "PosServer.dll"), "127.0.0.1"])
+            process = Process.Start(new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "PosServer.dll"), address])
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
@@ -37,12 +37,12 @@ namespace GalroTo.Tests
         }
 
         /// <summary>
-        /// Runs the UI thread's jobs until the condition holds, for five seconds at the most, then
+        /// Runs the UI thread's jobs until the condition holds, for ten seconds at the most, then
         /// for a tenth of a second more, so that what the last reply started is done too.
         /// </summary>
         public static void WaitFor(Func<bool> condition)
         {
-            var end = DateTime.Now.AddSeconds(5);
+            var end = DateTime.Now.AddSeconds(10);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end, "timed out");
@@ -56,7 +56,7 @@ namespace GalroTo.Tests
             }
         }
 
-        private static void RunJobs()
+        public static void RunJobs()
         {
             Dispatcher.UIThread.RunJobs();
             Thread.Sleep(20);

@@ -138,10 +138,9 @@ namespace GalroTo.ViewModels
                     var x = Items[i];
                     if (x.status == 0)
                     {
-                        // Only the time of day is compared, so a ticket from before midnight
-                        // yields a negative span. Example: now 10:00:05, ticket 10:00:00 gives 5 s
-                        // plus 1 s, so 00:00:06.
-                        x.timer = (DateTime.Now.TimeOfDay - x.date.TimeOfDay).Add(TimeSpan.FromSeconds(1));
+                        // Time elapsed since the ticket was made, across midnight too. Example:
+                        // now 10:00:05, ticket 10:00:00 gives 00:00:05.
+                        x.timer = DateTime.Now - x.date;
                     }
                 }
                 await Task.Delay(1000); // Esperar 1 segundo

@@ -35,6 +35,7 @@ namespace GalroTo.ViewModels
         private string _host;
         private string _titleScan;
         private int _hostIndex;
+        private int _itemIndex;
         private bool _isScan;
 
         public ObservableCollection<HostModel> Items { get => _items; set { _items = value; OnPropertyChanged(nameof(Items)); } }
@@ -42,6 +43,7 @@ namespace GalroTo.ViewModels
         public string Host { get => _host; set { _host = value; OnPropertyChanged(nameof(Host)); } }
         public string TitleScan { get => _titleScan; set { _titleScan = value; OnPropertyChanged(nameof(TitleScan)); } }
         public int HostIndex { get => _hostIndex; set { _hostIndex = value; OnPropertyChanged(nameof(HostIndex)); } }
+        public int ItemIndex { get => _itemIndex; set { _itemIndex = value; OnPropertyChanged(nameof(ItemIndex)); } }
         public bool isScan { get => _isScan; set { _isScan = value; OnPropertyChanged(nameof(isScan)); } }
 
         public string Greeting => "Welcome to Avalonia!";
@@ -123,8 +125,8 @@ namespace GalroTo.ViewModels
             var _host = t.Substring(0, t.LastIndexOf(".")) + ".";
             var scanTasks = new List<Task>();
 
-            // Probes hosts 1 to 252 of the prefix, one every 10 ms, each in its own task.
-            for (int i = 1; i < 253; i++)
+            // Probes hosts 1 to 254 of the prefix, one every 10 ms, each in its own task.
+            for (int i = 1; i < 255; i++)
             {
                 if (cancellationToken.IsCancellationRequested)
                     break;
@@ -237,12 +239,18 @@ namespace GalroTo.ViewModels
 
         private void onPreviousTapped()
         {
-
+            if (ItemIndex > 0)
+            {
+                ItemIndex--;
+            }
         }
 
         private void onNextTapped()
         {
-
+            if (ItemIndex < Items.Count - 1)
+            {
+                ItemIndex++;
+            }
         }
 
         private void HostSelectionChanged(object sender, SelectionChangedEventArgs e)
