@@ -7,7 +7,8 @@ using GalroTo.Views;
 namespace GalroTo.Tests
 {
     /// <summary>
-    /// The POS server stand-in of stubs/, started on 127.0.0.1 with its own data.json.
+    /// The POS server stand-in of stubs/, started on a loopback address (127.0.0.1 unless told) with
+    /// its own data.json.
     /// </summary>
     internal sealed class PosStub : IDisposable
     {
