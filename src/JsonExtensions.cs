@@ -77,6 +77,15 @@ namespace GalroTo
         {
             if (string.IsNullOrEmpty(json))
                 return json;
+
+            // Un JSON que ya se lee se deja tal cual: sus textos pueden llevar "u" y cuatro
+            // hexadecimales (base64, ids) o "lt;" sin ser escapes rotos.
+            try
+            {
+                JToken.Parse(json);
+                return json;
+            }
+            catch (JsonReaderException) { }
             
             // 1. REPARAR ESCAPES UNICODE MAL FORMADOS (u0022 → \u0022)
             // Primero reparar los que SIN barra: u0022 → \u0022

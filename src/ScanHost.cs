@@ -62,6 +62,7 @@ namespace GalroTo
 
         protected virtual void Dispose(bool disposing)
         {
+            ws.Close();
             this.Disposed = true;
         }
     }

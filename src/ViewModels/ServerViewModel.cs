@@ -152,9 +152,12 @@ namespace GalroTo.ViewModels
                 // Stops starting new probes once a connection has been made elsewhere.
                 if (SocketManager.IsConnected)
                 {
-                    isScan = false;
-                    cancellationTokenSource.Cancel();
-                    TitleScan = "Buscar";
+                    Dispatcher.UIThread.Invoke(() =>
+                    {
+                        isScan = false;
+                        cancellationTokenSource.Cancel();
+                        TitleScan = "Buscar";
+                    });
                     break;
                 }
                 // Throws TaskCanceledException on cancel, which is not caught here and ends the
@@ -220,8 +223,8 @@ namespace GalroTo.ViewModels
 
             var result = await box.ShowAsPopupAsync(MainViewModel.Instance.Content);
 
-            // Any answer other than No goes ahead with the deletion.
-            if (result == MsBox.Avalonia.Enums.ButtonResult.No)
+            // Only Yes goes ahead with the deletion.
+            if (result != MsBox.Avalonia.Enums.ButtonResult.Yes)
             {
                 return;
             }

@@ -121,7 +121,11 @@ class Display(WebSocket socket, Store store)
             while (socket.State == WebSocketState.Open)
             {
                 var result = await socket.ReceiveAsync(buffer, CancellationToken.None);
-                if (result.MessageType == WebSocketMessageType.Close) { break; }
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
+                    break;
+                }
 
                 message.Write(buffer, 0, result.Count);
                 if (!result.EndOfMessage) { continue; }
@@ -132,6 +136,8 @@ class Display(WebSocket socket, Store store)
             }
         }
         catch (WebSocketException) { }
+
+        socket.Dispose();
     }
 
     private void Handle(JObject message)
