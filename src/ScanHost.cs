@@ -18,9 +18,9 @@ namespace GalroTo
             this.host = host;
 
             ws = new WebSocket("ws://" + host + ":" + port + "/TeltelinPOS");
-            ws.OnOpen += new EventHandler(Ws_OnOpen);
-            ws.OnError += new EventHandler<ErrorEventArgs>(Ws_OnError);
-            ws.OnClose += new EventHandler<CloseEventArgs>(Ws_OnClose);
+            ws.OnOpen += Ws_OnOpen;
+            ws.OnError += Ws_OnError;
+            ws.OnClose += Ws_OnClose;
         }
 
         private void Ws_OnOpen(object sender, EventArgs e)
