@@ -15,7 +15,7 @@ namespace GalroTo
 {
     public partial class KitchenView : UserControl
     {
-        private ViewModels.KitchenViewModel model;
+        private KitchenViewModel model;
         public static KitchenView Instance { get; private set; }
 
         public KitchenView()
@@ -25,7 +25,7 @@ namespace GalroTo
             // null.
             Instance = this;
 
-            model = new ViewModels.KitchenViewModel();
+            model = new KitchenViewModel();
             this.DataContext = model;
         }
 

@@ -13,9 +13,9 @@ namespace GalroTo
         {
             try
             {
-                if (File.Exists(Path.Combine(Root, "config.json")) == true)
+                if (File.Exists(Path.Combine(Root, "config.json")))
                 {
-                    Settings = JsonConvert.DeserializeObject<GalroTo.Models.SettingsModel>(File.ReadAllText(Path.Combine(Root, "config.json")));
+                    Settings = JsonConvert.DeserializeObject<SettingsModel>(File.ReadAllText(Path.Combine(Root, "config.json")));
                 }
 
                 if (Settings == null)

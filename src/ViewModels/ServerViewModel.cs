@@ -224,7 +224,7 @@ namespace GalroTo.ViewModels
             var result = await box.ShowAsPopupAsync(MainViewModel.Instance.Content);
 
             // Only Yes goes ahead with the deletion.
-            if (result != MsBox.Avalonia.Enums.ButtonResult.Yes)
+            if (result != ButtonResult.Yes)
             {
                 return;
             }
