@@ -16,9 +16,9 @@ namespace GalroTo
                     if (item.Address.AddressFamily == AddressFamily.InterNetwork)
                     {
                         string _address = item.Address.ToString();
-                        string host = _address.Substring(0, _address.LastIndexOf(".")) + ".";
+                        string prefix = _address.Substring(0, _address.LastIndexOf(".")) + ".";
 
-                        if (_local_ips.Where(x => x.Substring(0, x.LastIndexOf(".")) + "." == host).FirstOrDefault() == null && _address != "127.0.0.1")
+                        if (_local_ips.Where(x => x.Substring(0, x.LastIndexOf(".")) + "." == prefix).FirstOrDefault() == null && _address != "127.0.0.1")
                         {
                             _local_ips.Add(_address);
                         }

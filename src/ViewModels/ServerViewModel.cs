@@ -121,8 +121,7 @@ namespace GalroTo.ViewModels
                 return;
             }
 
-            var t = Host;
-            var _host = t.Substring(0, t.LastIndexOf(".")) + ".";
+            var prefix = Host.Substring(0, Host.LastIndexOf(".")) + ".";
             var scanTasks = new List<Task>();
 
             // Probes hosts 1 to 254 of the prefix, one every 10 ms, each in its own task.
@@ -131,7 +130,7 @@ namespace GalroTo.ViewModels
                 if (cancellationToken.IsCancellationRequested)
                     break;
 
-                var ip = _host + i.ToString();
+                var ip = prefix + i.ToString();
                 var task = Task.Run(() =>
                 {
                     // Tasks queued before a cancel may still start; they end here without probing.
