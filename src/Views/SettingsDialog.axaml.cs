@@ -60,13 +60,13 @@ public partial class SettingsDialog : UserControl, INotifyPropertyChanged
         {
             if (Items != null)
             {
-                for (int o = 0; o < Items.Count; o++)
+                for (int i = 0; i < Items.Count; i++)
                 {
                     // Matches by id, so freshly fetched objects still select; no match keeps the
                     // current selection.
-                    if (Items[o].id == SettingManager.Settings.comanda.id)
+                    if (Items[i].id == SettingManager.Settings.comanda.id)
                     {
-                        cmbComandas.SelectedIndex = o;
+                        cmbComandas.SelectedIndex = i;
                         return;
                     }
                 }
