@@ -97,7 +97,7 @@ namespace GalroTo
             // 3. REPARAR ENTIDADES HTML NUMÉRICAS (#039; → &#039;)
             json = Regex.Replace(json, @"(?<!&)(#(?:[0-9]+|x[0-9a-fA-F]+))(?=;)", "&$1");
             
-            // 4. REPARAR ESCAPES ESPECÍFICOS COMUNES (SIN barra) - AMPLIADO
+            // 4. REPARAR ESCAPES ESPECÍFICOS COMUNES (SIN barra)
             var specificRepairs = new[]
             {
                 ("u0022", "\\u0022"), // "

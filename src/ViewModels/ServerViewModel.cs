@@ -86,7 +86,6 @@ namespace GalroTo.ViewModels
             }
             catch (Exception)
             {
-                // Código a ejecutar si se captura una excepción
             }
 
             if (string.IsNullOrEmpty(Host))
@@ -136,8 +135,7 @@ namespace GalroTo.ViewModels
                     // Tasks queued before a cancel may still start; they end here without probing.
                     if (cancellationToken.IsCancellationRequested)
                     {
-                        // Puedes elegir usar return o break aquí, dependiendo de tu lógica
-                        return; // solo si quieres salir solo de esta tarea
+                        return;
                     }
 
                     var scan = new ScanHost(ip);
