@@ -120,7 +120,8 @@ namespace GalroTo.ViewModels
                 return;
             }
 
-            var prefix = Host.Substring(0, Host.LastIndexOf(".")) + ".";
+            var address = Host;
+            var prefix = address.Substring(0, address.LastIndexOf(".")) + ".";
             var scanTasks = new List<Task>();
 
             // Probes hosts 1 to 254 of the prefix, one every 10 ms, each in its own task.
